@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+
+public class ComicsController : MonoBehaviour
+{
+
+	public void LoadMainMenu()
+	{
+		SceneManager.LoadScene("SharedMenu");
+	}
+}

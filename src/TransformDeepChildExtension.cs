@@ -1,0 +1,22 @@
+/*
+ * Finds a descendant by name, checking direct children (or a path) first and then searching each
+ * child's subtree depth first; returns null if none matches.
+ */
+using UnityEngine;
+
+public static class TransformDeepChildExtension
+{
+    public static Transform FindDeepChild(this Transform aParent, string aName)
+    {
+        Transform result = aParent.Find(aName);
+        if (result != null)
+            return result;
+        foreach(Transform child in aParent)
+        {
+            result = child.FindDeepChild(aName);
+            if (result != null)
+                return result;
+        }
+        return null;
+    }
+}
