@@ -24,6 +24,7 @@ public class FilmScript : MonoBehaviour
 
 	public void StartAlpha()
 	{
+		alphaColor = true;
 	}
 
 	private void ChangeColor()

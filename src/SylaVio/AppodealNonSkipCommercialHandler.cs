@@ -79,7 +79,7 @@ namespace SylaVio
 		public IEnumerator Show()
 		{
 			finished = false;
-			loaded = false;
+			loaded = Appodeal.isLoaded(videoType);
 			if (!IsCanShowCommercial())
 			{
 				Debug.Log("Threshold");
@@ -109,9 +109,9 @@ namespace SylaVio
 					}
 				}
 				
-				// The loaded flag is set only by onNonSkippableVideoLoaded, and Show clears it at
-				// the start. So this loop waits for a load callback after the call, checking up to
-				// 10 times at 0.5 s intervals.
+				// Show starts the loaded flag from the SDK's state, and onNonSkippableVideoLoaded sets
+				// it. So an ad loaded before the call is shown at once; otherwise this loop waits for
+				// a load callback, checking up to 10 times at 0.5 s intervals.
 				int count = 10;
 				while (!loaded)
 				{

@@ -8,6 +8,7 @@
  */
 using System;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 namespace SylaVio
 {
@@ -66,6 +67,9 @@ namespace SylaVio
 			analytic.AddHandler(googleAnalyticHandler);
 			analytic.AddHandler(unityAnalyticHandler);
 			analytic.AddHandler(appMetricaHandler);
+
+			SceneManager.sceneLoaded += (scene, mode) => OnSceneWasLoaded(scene.name);
+			SceneManager.sceneUnloaded += scene => OnSceneWasUnloaded(scene.name);
 		}
 
 		public void OnAdCommercialLoaded()

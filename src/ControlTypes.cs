@@ -1,0 +1,7 @@
+public enum ControlTypes
+{
+	Full,
+	Mute,
+	Pause,
+	Inventory
+}

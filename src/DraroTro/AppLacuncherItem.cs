@@ -1,0 +1,9 @@
+namespace DraroTro
+{
+	public class AppLacuncherItem
+	{
+		public string appId;
+
+		public string bundleId;
+	}
+}

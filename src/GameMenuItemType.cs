@@ -1,0 +1,7 @@
+public enum GameMenuItemType
+{
+	Play,
+	Continue,
+	NewGame,
+	Cancel
+}

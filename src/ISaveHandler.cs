@@ -1,0 +1,6 @@
+public interface ISaveHandler
+{
+	bool isContainSaves();
+
+	void RemoveSaves();
+}

@@ -1,0 +1,4 @@
+public interface MenuClickListener
+{
+	void OnMenuItemClick(GameMenuItemType itemType);
+}

@@ -1,0 +1,9 @@
+using System.Collections;
+
+namespace SylaVio
+{
+	public interface AdCommercial
+	{
+		IEnumerator Show(AdCommercialType cType = AdCommercialType.NonSkippable);
+	}
+}

@@ -1,0 +1,13 @@
+using System.Collections;
+
+namespace SylaVio
+{
+	public interface AdCommercialHandler
+	{
+		void Init();
+
+		bool isLoaded();
+
+		IEnumerator Show();
+	}
+}

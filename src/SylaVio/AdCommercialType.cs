@@ -1,0 +1,7 @@
+namespace SylaVio
+{
+	public enum AdCommercialType
+	{
+		NonSkippable
+	}
+}

@@ -1,0 +1,9 @@
+namespace SylaVio
+{
+	public interface SceneListener
+	{
+		void OnSceneWasLoaded(string sceneName);
+
+		void OnSceneWasUnloaded(string sceneName);
+	}
+}

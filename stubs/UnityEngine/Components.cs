@@ -1,0 +1,249 @@
+// Stand-in for the Unity engine's built-in components: sound played for its length on game time,
+// animator states that run for their length and fall back to the default state, renderers with
+// colours, an orthographic camera mapping screen to world, and 2D colliders a tap can hit. Nothing
+// is drawn or heard.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public class AudioClip : Object
+	{
+		public float length { get; private set; }
+
+		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+		{
+			return new AudioClip { name = name, length = (float)lengthSamples / frequency };
+		}
+	}
+
+	public class AudioSource : Behaviour
+	{
+		bool playing, paused;
+		float startAt, pausedAt;
+
+		public AudioClip clip { get; set; }
+		public float volume { get; set; } = 1f;
+		public bool mute { get; set; }
+		public bool loop { get; set; }
+
+		float Elapsed { get { return paused ? pausedAt : Time.time - startAt; } }
+
+		public bool isPlaying
+		{
+			get { return playing && !paused && isActiveAndEnabled && clip != null && (loop || Elapsed < clip.length); }
+		}
+
+		public float time
+		{
+			get { return !playing || clip == null ? 0f : loop ? Elapsed % clip.length : Math.Min(Elapsed, clip.length); }
+			set { if (paused) pausedAt = value; else startAt = Time.time - value; }
+		}
+
+		public void Play()
+		{
+			if (!isActiveAndEnabled) { Debug.LogWarning("Can not play a disabled audio source"); return; }
+			playing = true;
+			paused = false;
+			startAt = Time.time;
+		}
+
+		public void Stop() { playing = paused = false; }
+
+		public void Pause() { if (isPlaying) { pausedAt = Elapsed; paused = true; } }
+
+		public void UnPause() { if (paused) { paused = false; startAt = Time.time - pausedAt; } }
+
+		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }
+
+		/// <summary>Plays a clip from a temporary object that is removed when the clip ends.</summary>
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f)
+		{
+			var go = new GameObject("One shot audio");
+			go.transform.position = position;
+			var source = go.AddComponent<AudioSource>();
+			source.clip = clip;
+			source.volume = volume;
+			source.Play();
+			Object.Destroy(go, clip.length);
+		}
+
+		internal override void EnabledChanged(bool value) { if (!value) Stop(); }
+	}
+
+	public struct AnimatorStateInfo
+	{
+		internal string state;
+		public int shortNameHash { get { return Animator.StringToHash(state); } }
+		public float normalizedTime { get; internal set; }
+		public float length { get; internal set; }
+		public bool IsName(string name) { return state == name; }
+	}
+
+	/// <summary>States run for their length (one second unless set) and then return to the default state.</summary>
+	public class Animator : Behaviour
+	{
+		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+		readonly Dictionary<string, float> lengths = new Dictionary<string, float>();
+		string state;
+		float stateStart;
+
+		public string defaultState { get; set; } = "idle";
+
+		public void SetStateLength(string stateName, float seconds) { lengths[stateName] = seconds; }
+
+		float Length(string s) { return lengths.TryGetValue(s, out var l) ? l : 1f; }
+
+		public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
+		{
+			state = stateName;
+			stateStart = Time.time - normalizedTime * Length(stateName);
+		}
+
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+		{
+			if (state != null && Time.time - stateStart >= Length(state)) state = null;
+			string s = state ?? defaultState;
+			float length = Length(s);
+			float elapsed = state == null ? 0f : Time.time - stateStart;
+			return new AnimatorStateInfo { state = s, length = length, normalizedTime = elapsed / length };
+		}
+
+		public void SetBool(string name, bool value) { parameters[name] = value; }
+		public bool GetBool(string name) { return parameters.TryGetValue(name, out var v) && (bool)v; }
+		public void SetFloat(string name, float value) { parameters[name] = value; }
+		public float GetFloat(string name) { return parameters.TryGetValue(name, out var v) ? (float)v : 0f; }
+		public void SetTrigger(string name) { parameters[name] = true; }
+
+		public static int StringToHash(string name)
+		{
+			uint h = 2166136261;
+			foreach (char c in name) h = (h ^ c) * 16777619;
+			return (int)h;
+		}
+	}
+
+	public class Animation : Behaviour
+	{
+		public bool isPlaying { get; private set; }
+		public bool Play() { isPlaying = true; return true; }
+	}
+
+	public class ParticleSystem : Component
+	{
+		public bool isPlaying { get; private set; }
+		public void Play() { isPlaying = true; }
+		public void Stop() { isPlaying = false; }
+	}
+
+	public class Material : Object
+	{
+		public Color color { get; set; } = Color.white;
+	}
+
+	public class Renderer : Component
+	{
+		Material instance;
+		public bool enabled { get; set; } = true;
+		public Material material { get { return instance ?? (instance = new Material()); } set { instance = value; } }
+	}
+
+	public class MeshRenderer : Renderer { }
+
+	public class SpriteRenderer : Renderer
+	{
+		public Color color { get; set; } = Color.white;
+		public Sprite sprite { get; set; }
+	}
+
+	public class TextMesh : Component
+	{
+		public Color color { get; set; } = Color.white;
+		public string text { get; set; }
+	}
+
+	/// <summary>An orthographic camera looking along +z: a screen pixel maps to the world's x and y around the camera.</summary>
+	public class Camera : Behaviour
+	{
+		public float orthographicSize { get; set; } = 5f;
+
+		public static Camera main
+		{
+			get
+			{
+				var all = Engine.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Camera>()).Where(c => c.enabled).ToList();
+				return all.FirstOrDefault(c => c.tag == "MainCamera") ?? all.FirstOrDefault();
+			}
+		}
+
+		float UnitsPerPixel { get { return 2f * orthographicSize / Screen.height; } }
+
+		public Vector3 ScreenToWorldPoint(Vector3 p)
+		{
+			Vector3 c = transform.position;
+			return new Vector3(c.x + (p.x - Screen.width / 2f) * UnitsPerPixel, c.y + (p.y - Screen.height / 2f) * UnitsPerPixel, c.z + p.z);
+		}
+
+		public Vector3 WorldToScreenPoint(Vector3 p)
+		{
+			Vector3 c = transform.position;
+			return new Vector3((p.x - c.x) / UnitsPerPixel + Screen.width / 2f, (p.y - c.y) / UnitsPerPixel + Screen.height / 2f, p.z - c.z);
+		}
+	}
+
+	public class Collider : Component
+	{
+		public bool enabled { get; set; } = true;
+	}
+
+	public class Collider2D : Behaviour
+	{
+		public virtual bool OverlapPoint(Vector2 point) { return false; }
+	}
+
+	public class PolygonCollider2D : Collider2D
+	{
+		public Vector2[] points { get; set; } = new Vector2[0];
+
+		public override bool OverlapPoint(Vector2 p)
+		{
+			var w = points.Select(q => (Vector2)transform.TransformPoint(q)).ToArray();
+			bool inside = false;
+			for (int i = 0, j = w.Length - 1; i < w.Length; j = i++)
+				if ((w[i].y > p.y) != (w[j].y > p.y) && p.x < (w[j].x - w[i].x) * (p.y - w[i].y) / (w[j].y - w[i].y) + w[i].x)
+					inside = !inside;
+			return inside;
+		}
+	}
+
+	public static class Physics2D
+	{
+		/// <summary>The first enabled collider on an active object that holds the point.</summary>
+		public static Collider2D OverlapPoint(Vector2 point)
+		{
+			return Engine.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Collider2D>())
+				.FirstOrDefault(c => c.enabled && c.OverlapPoint(point));
+		}
+	}
+}
+
+namespace UnityEngine.Audio
+{
+	public class AudioMixer : Object { }
+}
+
+namespace UnityEngine.Analytics
+{
+	public enum AnalyticsResult { Ok }
+
+	public static class Analytics
+	{
+		public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData = null)
+		{
+			string data = eventData == null ? "" : " " + string.Join(", ", eventData.Select(p => p.Key + "=" + p.Value));
+			Engine.Write("Analytics.CustomEvent: " + customEventName + data);
+			return AnalyticsResult.Ok;
+		}
+	}
+}
