@@ -4,6 +4,7 @@
  */
 using System.Runtime.Serialization;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 public class Vector3Surrogate : ISerializationSurrogate
 {
@@ -95,6 +96,20 @@ public class GameObjectSurrogate : ISerializationSurrogate
 		return t.parent == null ? "/" + t.name : PathOf(t.parent) + "/" + t.name;
 	}
 
+	/// <summary>
+	/// Inactive objects too, in the loaded level.
+	/// </summary>
+	public static GameObject FindByPath(string path)
+	{
+		string[] parts = path.Substring(1).Split(new[] { '/' }, 2);
+		foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects())
+		{
+			Transform found = root.name != parts[0] ? null : parts.Length == 1 ? root.transform : root.transform.Find(parts[1]);
+			if (found != null) return found.gameObject;
+		}
+		return GameObject.Find(path);
+	}
+
 	public void GetObjectData(object obj, SerializationInfo info, StreamingContext context)
 	{
 		info.AddValue("path", PathOf(((GameObject)obj).transform));
@@ -102,7 +117,7 @@ public class GameObjectSurrogate : ISerializationSurrogate
 
 	public object SetObjectData(object obj, SerializationInfo info, StreamingContext context, ISurrogateSelector selector)
 	{
-		return GameObject.Find(info.GetString("path"));
+		return FindByPath(info.GetString("path"));
 	}
 }
 
@@ -115,7 +130,7 @@ public class TransformSurrogate : ISerializationSurrogate
 
 	public object SetObjectData(object obj, SerializationInfo info, StreamingContext context, ISurrogateSelector selector)
 	{
-		GameObject go = GameObject.Find(info.GetString("path"));
+		GameObject go = GameObjectSurrogate.FindByPath(info.GetString("path"));
 		return go == null ? null : go.transform;
 	}
 }

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -14,15 +15,17 @@ static class Player
 	public static readonly string Data = Path.Combine(Path.GetTempPath(), "adventure-tests-" + Environment.ProcessId);
 
 	/// <summary>A fresh player at the main menu, with no save and no settings.</summary>
-	public static void Start(string itemsUrl = "")
+	public static void Start(string itemsUrl = "", RuntimePlatform platform = RuntimePlatform.Android)
 	{
 		Engine.Reset();
+		// A new player process: a quit in an earlier test ended the common singleton for good.
+		typeof(SylaVio.FRSingleton<SylaVio.Common>).GetField("applicationIsQuitting", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		Engine.Echo = false;
 		lock (Engine.Log) Engine.Log.Clear();
 		if (Directory.Exists(Data)) Directory.Delete(Data, true);
 		Directory.CreateDirectory(Data);
 		Application.persistentDataPath = Data;
-		Application.platform = RuntimePlatform.Android;
+		Application.platform = platform;
 		Time.timeScale = 1f;
 		Scenes.Register(itemsUrl);
 		Engine.LoadFirstScene(Scenes.Menu);

@@ -10,13 +10,16 @@ namespace EazyTools.SoundManager
 	{
 		internal Audio(AudioSource source) { audioSource = source; }
 
+		bool stopped;
+
 		public AudioSource audioSource { get; private set; }
 		public bool paused { get; private set; }
-		public bool playing { get { return audioSource != null && audioSource.isPlaying; } }
+		/// <summary>In play, paused or not, until it ends or is stopped.</summary>
+		public bool playing { get { return !stopped && (paused || audioSource.isPlaying); } }
 
 		public void Pause() { audioSource.Pause(); paused = true; }
 		public void Resume() { audioSource.UnPause(); paused = false; }
-		public void Stop() { audioSource.Stop(); paused = false; }
+		public void Stop() { audioSource.Stop(); paused = false; stopped = true; }
 	}
 
 	public static class SoundManager

@@ -30,9 +30,11 @@ namespace UnityEngine
 
 		float Elapsed { get { return paused ? pausedAt : Time.time - startAt; } }
 
+		float oneShotsUntil;
+
 		public bool isPlaying
 		{
-			get { return playing && !paused && isActiveAndEnabled && clip != null && (loop || Elapsed < clip.length); }
+			get { return isActiveAndEnabled && (Time.time < oneShotsUntil || playing && !paused && clip != null && (loop || Elapsed < clip.length)); }
 		}
 
 		public float time
@@ -55,7 +57,8 @@ namespace UnityEngine
 
 		public void UnPause() { if (paused) { paused = false; startAt = Time.time - pausedAt; } }
 
-		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }
+		/// <summary>Plays beside the source's own clip, which it leaves alone.</summary>
+		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { oneShotsUntil = Math.Max(oneShotsUntil, Time.time + clip.length); }
 
 		/// <summary>Plays a clip from a temporary object that is removed when the clip ends.</summary>
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f)

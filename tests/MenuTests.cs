@@ -1,0 +1,166 @@
+using System;
+using System.Collections;
+using System.Linq;
+using SylaVio;
+using UnityEngine;
+using Xunit;
+
+public class MenuTests
+{
+	[Fact]
+	public void PlayWithoutASaveLoadsTheLevel()
+	{
+		Player.Start();
+		Player.Click("gamePlayButton");
+		Engine.Frame();
+		Assert.Equal(Scenes.Game, Engine.ActiveSceneName);
+	}
+
+	[Fact]
+	public void PlayWithASaveOffersContinueNewGameAndCancel()
+	{
+		Player.Start();
+		Player.AfterIntro();
+		Player.Tap("triapka_az");
+		Engine.Run(15f);
+		Player.Click("pauseButton");
+		Player.Click("exitButton");
+
+		Player.Click("gamePlayButton");
+		Player.Click("cancelButton");
+		Engine.Frame();
+		Assert.Null(GameObject.Find("continuePanel(Clone)"));
+
+		Player.Click("gamePlayButton");
+		Player.Click("newGameButton");
+		Assert.False(SaveLoad.HasSavedGame());
+		Engine.Run(2f);
+		Assert.Equal(Scenes.Game, Engine.ActiveSceneName);
+		Assert.Equal(VaxitovState.PodniatTriapky, Player.Handlers.vaxitovState);
+		Assert.False(Player.Get<InventoryItem>("tryapka_item").isShown);
+		Assert.Single(Engine.Objects, g => g.GetComponent<Common>() != null);
+	}
+
+	[Fact]
+	public void TheLevelStartsAfterTheAdWithoutWaiting()
+	{
+		Player.Start();
+		Player.Click("gamePlayButton");
+		Engine.Run(0.1f);
+		Assert.NotNull(GameObject.Find("Loader"));
+
+		Engine.Run(1f);
+
+		Assert.Single(Player.Lines("Appodeal: the ad plays"));
+		Assert.Equal("Borodach 0", Player.Menu.subtitleProperty.Value);
+		Engine.Run(1f);
+		Assert.Null(GameObject.Find("Loader"));
+	}
+
+	class Listener : AdCommercialListener
+	{
+		public string events = "";
+		public void OnAdCommercialLoaded() { events += "loaded "; }
+		public void OnAdCommercialFailedToLoad() { events += "failed "; }
+		public void OnAdCommercialShown() { events += "shown "; }
+		public void OnAdCommercialClosed() { events += "closed "; }
+		public void OnAdCommercialFinished() { events += "finished "; }
+	}
+
+	[Fact]
+	public void AdCommercialKeepsOneHandlerPerType()
+	{
+		var listener = new Listener();
+		var ads = new AdCommercialImpl();
+		Assert.Throws<Exception>(() => ads.RemoveHandler(AdCommercialType.NonSkippable, null));
+		Assert.Throws<Exception>(() => ads.isLoaded());
+		IEnumerator show = ads.Show();
+		Assert.Throws<Exception>(() => show.MoveNext());
+
+		ads.AddHandler(AdCommercialType.NonSkippable, new EditorCommercialHandler(listener));
+		Assert.Throws<Exception>(() => ads.AddHandler(AdCommercialType.NonSkippable, new EditorCommercialHandler(listener)));
+		Assert.True(ads.isLoaded());
+		show = ads.Show();
+		while (show.MoveNext()) if (show.Current is IEnumerator inner) while (inner.MoveNext()) { }
+		Assert.Equal("finished ", listener.events);
+	}
+
+	[Fact]
+	public void CommonPassesAdEventsToItsListenerOnTheMainThread()
+	{
+		Player.Start();
+		var common = Common.Instance;
+		common.OnAdCommercialShown();
+		var listener = new Listener();
+		common.SetCommercialListener(listener);
+
+		common.OnAdCommercialLoaded();
+		common.OnAdCommercialFinished();
+		Assert.Equal("", listener.events);
+		Engine.Frame();
+
+		Assert.Equal("loaded finished ", listener.events);
+	}
+
+	[Fact]
+	public void TheAppodealThresholdHoldsASecondShowBack()
+	{
+		Player.Start();
+		var listener = new Listener();
+		var handler = new AppodealNonSkipCommercialHandler("key", listener, 30f);
+		handler.Init();
+		var host = new GameObject("host").AddComponent<GameMenuItem>();
+
+		host.StartCoroutine(handler.Show());
+		Engine.Run(1f);
+		Assert.False(handler.isLoaded());
+		host.StartCoroutine(handler.Show());
+		Engine.Run(31f);
+		Assert.True(handler.isLoaded());
+
+		Assert.Single(Player.Lines("Appodeal: the ad plays"));
+		Assert.Single(Player.Lines("Threshold"));
+		Assert.StartsWith("loaded shown finished closed loaded", listener.events);
+	}
+
+	[Fact]
+	public void AnalyticsReachEveryHandler()
+	{
+		Player.Start();
+		Engine.ApplicationEvent("OnApplicationPause", true);
+		Engine.ApplicationEvent("OnApplicationPause", false);
+		// Only to the handlers: after a quit the common singleton is gone for the process.
+		GameObject.Find("analytics").SendMessage("OnApplicationQuit");
+		Assert.Equal(2, Player.Lines("GoogleAnalyticsV4.StopSession").Length);
+		Assert.Equal(2, Player.Lines("Analytics.CustomEvent: StopSession").Length);
+		Assert.Equal(2, Player.Lines("AppMetrica.ReportEvent: StopSession").Length);
+		Assert.Equal(2, Player.Lines("AppMetrica.ReportEvent: StartSession").Length);
+
+		Player.AfterIntro();
+		Assert.Single(Player.Lines("GoogleAnalyticsV4.LogScreen: Game"));
+		Assert.Single(Player.Lines("Analytics.CustomEvent: Screen: Game"));
+		Player.Tap("triapka_az");
+		Engine.Run(15f);
+		Player.Tap("doorexit_az");
+		Engine.Run(5f);
+
+		Assert.Single(Player.Lines("GoogleAnalyticsV4.LogEvent: Adventure, TeleportToDvor, , 0"));
+		Assert.Single(Player.Lines("AppMetrica.ReportEvent: TeleportToDvor Category=Adventure"));
+		Assert.Single(Player.Lines("Analytics.CustomEvent: TeleportToDvor"));
+	}
+
+	[Fact]
+	public void TheFinalComicsLeadBackToTheMenu()
+	{
+		Player.Start();
+		Player.AfterIntro();
+		Player.Handlers.SendMessage("ShowFinalComics");
+		Engine.Frame();
+		Assert.Equal(Scenes.Comics, Engine.ActiveSceneName);
+		Assert.Single(Player.Lines("GoogleAnalyticsV4.LogEvent: Adventure, EndPart1"));
+
+		Player.Click("backButton");
+		Assert.Equal(Scenes.Menu, Engine.ActiveSceneName);
+		Assert.Single(Player.Lines("LogScreen: SharedMenu"));
+	}
+}
