@@ -62,7 +62,6 @@ namespace UnityEngine
 			Time.Reset();
 			Input.Reset();
 			SceneManager.ClearListeners();
-			SynchronizationContext.SetSynchronizationContext(context);
 		}
 
 		public static void RegisterScene(string name, Action build) { sceneBuilders[name] = build; }

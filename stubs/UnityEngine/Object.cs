@@ -57,7 +57,7 @@ namespace UnityEngine
 
 		public static Object FindObjectOfType(Type type)
 		{
-			return Engine.LiveObjects().SelectMany(go => go.components)
+			return Engine.LiveObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.components)
 				.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed && (!(c is Behaviour b) || b.enabled));
 		}
 
