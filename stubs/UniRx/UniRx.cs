@@ -57,7 +57,11 @@ namespace UniRx
 		/// <summary>A real HTTP GET of the page's text.</summary>
 		public static IObservable<string> Get(string url)
 		{
-			return System.Reactive.Linq.Observable.FromAsync(ct => client.GetStringAsync(url, ct));
+			return System.Reactive.Linq.Observable.Defer(() =>
+			{
+				Engine.OutsideWork(1);
+				return System.Reactive.Linq.Observable.FromAsync(ct => client.GetStringAsync(url, ct)).Finally(() => Engine.OutsideWork(-1));
+			});
 		}
 	}
 

@@ -115,8 +115,13 @@ namespace UnityEngine
 			if (Echo) Console.WriteLine(line);
 		}
 
+		/// <summary>Work the game waits on outside this process (a web request): while any runs, frames keep to real time.</summary>
+		internal static void OutsideWork(int delta) { Interlocked.Add(ref outsideWork, delta); }
+		static int outsideWork;
+
 		public static void Frame()
 		{
+			if (Volatile.Read(ref outsideWork) > 0) Thread.Sleep(1000 / FrameRate);
 			RunPendingLoads();
 			context.Drain();
 			foreach (var mb in awake.ToArray())
