@@ -247,7 +247,9 @@ namespace UnityEngine
 		{
 			foreach (var g in go.Descendants(true).ToList())
 			{
-				if (g != go && !g.activeSelf) continue;
+				bool below = true;
+				for (var t = g.transform; t != go.transform; t = t.parent) below &= t.gameObject.activeSelf;
+				if (!below) continue;
 				if (nowActive)
 				{
 					if (deferAwake > 0) continue;
