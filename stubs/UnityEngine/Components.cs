@@ -114,10 +114,7 @@ namespace UnityEngine
 		}
 
 		public void SetBool(string name, bool value) { parameters[name] = value; }
-		public bool GetBool(string name) { return parameters.TryGetValue(name, out var v) && (bool)v; }
 		public void SetFloat(string name, float value) { parameters[name] = value; }
-		public float GetFloat(string name) { return parameters.TryGetValue(name, out var v) ? (float)v : 0f; }
-		public void SetTrigger(string name) { parameters[name] = true; }
 
 		public static int StringToHash(string name)
 		{

@@ -33,7 +33,6 @@ namespace UnityEngine
 		static readonly List<MonoBehaviour> awake = new List<MonoBehaviour>();
 		static readonly HashSet<MonoBehaviour> awakeSet = new HashSet<MonoBehaviour>(), started = new HashSet<MonoBehaviour>();
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
-		static readonly Dictionary<Coroutine, string> coroutineNames = new Dictionary<Coroutine, string>();
 		static readonly List<(MonoBehaviour owner, string method, float at, float repeat)> invokes = new List<(MonoBehaviour, string, float, float)>();
 		static readonly List<(Object obj, float at)> toDestroy = new List<(Object, float)>();
 		static readonly List<(string name, LoadSceneMode mode, AsyncOperation op)> pendingLoads = new List<(string, LoadSceneMode, AsyncOperation)>();
@@ -54,7 +53,7 @@ namespace UnityEngine
 				go.destroyed = true;
 				foreach (var c in go.components) c.destroyed = true;
 			}
-			scenes.Clear(); awake.Clear(); awakeSet.Clear(); started.Clear(); coroutines.Clear(); coroutineNames.Clear();
+			scenes.Clear(); awake.Clear(); awakeSet.Clear(); started.Clear(); coroutines.Clear();
 			invokes.Clear(); toDestroy.Clear(); pendingLoads.Clear(); context.Clear();
 			DontDestroyScene = new SceneData { name = "DontDestroyOnLoad", isLoaded = true };
 			ActiveSceneData = new SceneData { name = "", isLoaded = true };
@@ -150,7 +149,7 @@ namespace UnityEngine
 				DestroyNow(d.obj);
 			}
 			Input.EndFrame();
-			Time.Advance(1f / FrameRate);
+			Time.Advance();
 		}
 
 		// ---- objects and scenes
@@ -351,8 +350,6 @@ namespace UnityEngine
 			invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
 		}
 
-		internal static bool IsInvoking(MonoBehaviour owner, string method) { return invokes.Any(i => i.owner == owner && i.method == method); }
-
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			var c = new Coroutine { owner = owner };
@@ -360,14 +357,6 @@ namespace UnityEngine
 			Step(c);
 			if (!c.done) coroutines.Add(c);
 			return c;
-		}
-
-		internal static void NameCoroutine(Coroutine c, string name) { coroutineNames[c] = name; }
-
-		internal static void StopCoroutines(MonoBehaviour owner, string name)
-		{
-			foreach (var c in coroutines.Where(c => c.owner == owner && (name == null || coroutineNames.TryGetValue(c, out var n) && n == name)))
-				c.done = true;
 		}
 
 		static void Step(Coroutine c)

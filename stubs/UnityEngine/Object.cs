@@ -37,8 +37,6 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj, float t = 0f) { Engine.Destroy(obj, t); }
 
-		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
-
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component).gameObject;
@@ -267,16 +265,8 @@ namespace UnityEngine
 		{
 			var m = Engine.FindMethod(GetType(), methodName);
 			var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new object[] { null });
-			var c = StartCoroutine(routine);
-			Engine.NameCoroutine(c, methodName);
-			return c;
+			return StartCoroutine(routine);
 		}
-
-		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
-
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-
-		public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
 
 		public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
 
@@ -286,9 +276,6 @@ namespace UnityEngine
 
 		public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
 
-		public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -341,22 +328,12 @@ namespace UnityEngine
 			set { localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
 		}
 
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
-
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			Vector3 s = lossyScale, v = Quaternion.Inverse(rotation) * (p - position);
 			return new Vector3(v.x / s.x, v.y / s.y, v.z / s.z);
-		}
-
-		public void LookAt(Transform target)
-		{
-			Vector3 d = target.position - position;
-			if (d != Vector3.zero) rotation = Quaternion.LookRotation(d);
 		}
 
 		/// <summary>A child by name, or a path of child names; inactive children too.</summary>

@@ -13,43 +13,36 @@ namespace UnityEngine
 
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
-		public static float unscaledDeltaTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
-		public static int frameCount { get; private set; }
 
-		public static float timeScale { get { return scale; } set { scale = value; deltaTime = unscaledDeltaTime * value; } }
+		public static float timeScale { get { return scale; } set { scale = value; deltaTime = frame * value; } }
+
+		static float frame;
 
 		internal static void Reset()
 		{
 			time = realtimeSinceStartup = 0f;
-			frameCount = 0;
 			scale = 1f;
-			unscaledDeltaTime = 1f / Engine.FrameRate;
-			deltaTime = unscaledDeltaTime;
+			frame = deltaTime = 1f / Engine.FrameRate;
 		}
 
-		internal static void Advance(float frame)
+		internal static void Advance()
 		{
-			unscaledDeltaTime = frame;
-			deltaTime = frame * scale;
 			time += deltaTime;
 			realtimeSinceStartup += frame;
-			frameCount++;
 		}
 	}
 
 	public static class Input
 	{
-		static bool down, held, up;
+		static bool down;
 
 		public static Vector3 mousePosition { get; private set; }
 
 		public static bool GetMouseButtonDown(int button) { return button == 0 && down; }
-		public static bool GetMouseButton(int button) { return button == 0 && held; }
-		public static bool GetMouseButtonUp(int button) { return button == 0 && up; }
 
-		internal static void Press(Vector2 point) { mousePosition = point; down = held = up = true; }
-		internal static void EndFrame() { down = held = up = false; }
+		internal static void Press(Vector2 point) { mousePosition = point; down = true; }
+		internal static void EndFrame() { down = false; }
 		internal static void Reset() { EndFrame(); mousePosition = Vector3.zero; }
 	}
 
@@ -106,7 +99,6 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1f : 0f; } }
 	}
 
 	public static class JsonUtility
@@ -115,7 +107,6 @@ namespace UnityEngine
 
 		public static T FromJson<T>(string json) { return JsonSerializer.Deserialize<T>(json, options); }
 
-		public static string ToJson(object obj) { return JsonSerializer.Serialize(obj, obj.GetType(), options); }
 	}
 
 	public class TextAsset : Object

@@ -132,7 +132,6 @@ namespace UnityEngine.SceneManagement
 
 		public string name { get { return data == null ? null : data.name; } }
 		public bool isLoaded { get { return data != null && data.isLoaded; } }
-		public bool IsValid() { return data != null; }
 		internal SceneData Data { get { return data; } }
 		public GameObject[] GetRootGameObjects() { return data.roots.Where(r => !r.destroyed).ToArray(); }
 	}
@@ -185,10 +184,8 @@ namespace UnityEngine.AI
 
 		public float speed { get; set; } = 3.5f;
 		public float stoppingDistance { get; set; }
-		public bool isStopped { get; set; }
 		public Vector3 velocity { get; private set; }
 		public bool pathPending { get { return false; } }
-		public Vector3 destination { get { return target ?? transform.position; } set { SetDestination(value); } }
 		public float remainingDistance { get { return target.HasValue ? Vector3.Distance(transform.position, target.Value) : 0f; } }
 
 		public bool SetDestination(Vector3 point)
@@ -209,7 +206,7 @@ namespace UnityEngine.AI
 
 		internal void Tick(float dt)
 		{
-			if (!target.HasValue || isStopped || !isActiveAndEnabled || dt <= 0f) { velocity = Vector3.zero; return; }
+			if (!target.HasValue || !isActiveAndEnabled || dt <= 0f) { velocity = Vector3.zero; return; }
 			Vector3 from = transform.position, to = target.Value;
 			if (Vector3.Distance(from, to) <= Math.Max(stoppingDistance, 1e-3f)) { velocity = Vector3.zero; return; }
 			Vector3 next = Vector3.MoveTowards(from, to, speed * dt);
