@@ -84,31 +84,25 @@ namespace UnityEngine
 		public bool IsName(string name) { return state == name; }
 	}
 
-	/// <summary>States run for their length (one second unless set) and then return to the default state.</summary>
+	/// <summary>A played state runs for one second, then the default state "idle" comes back.</summary>
 	public class Animator : Behaviour
 	{
+		const string defaultState = "idle";
+		const float length = 1f;
 		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-		readonly Dictionary<string, float> lengths = new Dictionary<string, float>();
 		string state;
 		float stateStart;
-
-		public string defaultState { get; set; } = "idle";
-
-		public void SetStateLength(string stateName, float seconds) { lengths[stateName] = seconds; }
-
-		float Length(string s) { return lengths.TryGetValue(s, out var l) ? l : 1f; }
 
 		public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
 		{
 			state = stateName;
-			stateStart = Time.time - normalizedTime * Length(stateName);
+			stateStart = Time.time - normalizedTime * length;
 		}
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
-			if (state != null && Time.time - stateStart >= Length(state)) state = null;
+			if (state != null && Time.time - stateStart >= length) state = null;
 			string s = state ?? defaultState;
-			float length = Length(s);
 			float elapsed = state == null ? 0f : Time.time - stateStart;
 			return new AnimatorStateInfo { state = s, length = length, normalizedTime = elapsed / length };
 		}
@@ -166,7 +160,7 @@ namespace UnityEngine
 	/// <summary>An orthographic camera looking along +z: a screen pixel maps to the world's x and y around the camera.</summary>
 	public class Camera : Behaviour
 	{
-		public float orthographicSize { get; set; } = 5f;
+		const float orthographicSize = 5f;
 
 		public static Camera main
 		{
