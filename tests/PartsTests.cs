@@ -135,7 +135,7 @@ public class PartsTests
 		foreach (var end in new[] { new Vector2(0, 300), new Vector2(0, -300), new Vector2(-300, 10), new Vector2(300, 0), new Vector2(50, 0) })
 		{
 			swipe.OnBeginDrag(new PointerEventData(null) { position = new Vector2(500, 500) });
-			swipe.OnEndDrag(new PointerEventData(null) { position = new Vector2(500, 500) + end });
+			swipe.OnEndDrag(new PointerEventData(null) { position = new Vector2(500 + end.x, 500 + end.y) });
 		}
 		Assert.Equal(new[] { Swipe.Direction.Up, Swipe.Direction.Down, Swipe.Direction.Left, Swipe.Direction.Right }, sent);
 	}

@@ -15,7 +15,7 @@ static class Player
 	public static readonly string Data = Path.Combine(Path.GetTempPath(), "adventure-tests-" + Environment.ProcessId);
 
 	/// <summary>A fresh player at the main menu, with no save and no settings.</summary>
-	public static void Start(string itemsUrl = "", RuntimePlatform platform = RuntimePlatform.Android)
+	public static void Start(string itemsUrl = "", RuntimePlatform platform = RuntimePlatform.LinuxPlayer)
 	{
 		Engine.Reset();
 		// A new player process: a quit in an earlier test ended the common singleton for good.

@@ -35,13 +35,13 @@ namespace UnityEngine
 		{
 			if (methodName == "getPackageManager") return (T)(object)new AndroidJavaObject("android.content.pm.PackageManager");
 			if (methodName == "getLaunchIntentForPackage") return default(T);
-			throw new AndroidJavaException("java.lang.NoSuchMethodError: " + className + "." + methodName);
+			throw new Exception("java.lang.NoSuchMethodError: " + className + "." + methodName);
 		}
 
 		public void Call(string methodName, params object[] args)
 		{
 			if (methodName == "startActivity" && (args.Length == 0 || args[0] == null))
-				throw new AndroidJavaException("java.lang.NullPointerException: Attempt to start a null intent");
+				throw new Exception("java.lang.NullPointerException: Attempt to start a null intent");
 			Engine.Write("Android: " + className + "." + methodName);
 		}
 
@@ -53,10 +53,5 @@ namespace UnityEngine
 		public AndroidJavaClass(string className) : base(className) { }
 
 		public T GetStatic<T>(string fieldName) { return (T)(object)new AndroidJavaObject(className + "." + fieldName); }
-	}
-
-	public class AndroidJavaException : Exception
-	{
-		public AndroidJavaException(string message) : base(message) { }
 	}
 }

@@ -80,7 +80,6 @@ namespace UnityEngine
 		internal string state;
 		public int shortNameHash { get { return Animator.StringToHash(state); } }
 		public float normalizedTime { get; internal set; }
-		public float length { get; internal set; }
 		public bool IsName(string name) { return state == name; }
 	}
 
@@ -104,7 +103,7 @@ namespace UnityEngine
 			if (state != null && Time.time - stateStart >= length) state = null;
 			string s = state ?? defaultState;
 			float elapsed = state == null ? 0f : Time.time - stateStart;
-			return new AnimatorStateInfo { state = s, length = length, normalizedTime = elapsed / length };
+			return new AnimatorStateInfo { state = s, normalizedTime = elapsed / length };
 		}
 
 		public void SetBool(string name, bool value) { parameters[name] = value; }
@@ -120,15 +119,13 @@ namespace UnityEngine
 
 	public class Animation : Behaviour
 	{
-		public bool isPlaying { get; private set; }
-		public bool Play() { isPlaying = true; return true; }
+		public bool Play() { return true; }
 	}
 
 	public class ParticleSystem : Component
 	{
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
+		public void Play() { }
+		public void Stop() { }
 	}
 
 	public class Material : Object
@@ -140,7 +137,7 @@ namespace UnityEngine
 	{
 		Material instance;
 		public bool enabled { get; set; } = true;
-		public Material material { get { return instance ?? (instance = new Material()); } set { instance = value; } }
+		public Material material { get { return instance ?? (instance = new Material()); } }
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -148,13 +145,11 @@ namespace UnityEngine
 	public class SpriteRenderer : Renderer
 	{
 		public Color color { get; set; } = Color.white;
-		public Sprite sprite { get; set; }
 	}
 
 	public class TextMesh : Component
 	{
 		public Color color { get; set; } = Color.white;
-		public string text { get; set; }
 	}
 
 	/// <summary>An orthographic camera looking along +z: a screen pixel maps to the world's x and y around the camera.</summary>
@@ -167,7 +162,7 @@ namespace UnityEngine
 			get
 			{
 				var all = Engine.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Camera>()).Where(c => c.enabled).ToList();
-				return all.FirstOrDefault(c => c.tag == "MainCamera") ?? all.FirstOrDefault();
+				return all.FirstOrDefault(c => c.gameObject.tag == "MainCamera") ?? all.FirstOrDefault();
 			}
 		}
 
@@ -186,10 +181,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class Collider : Component
-	{
-		public bool enabled { get; set; } = true;
-	}
+	public class Collider : Component { }
 
 	public class Collider2D : Behaviour
 	{
@@ -229,15 +221,12 @@ namespace UnityEngine.Audio
 
 namespace UnityEngine.Analytics
 {
-	public enum AnalyticsResult { Ok }
-
 	public static class Analytics
 	{
-		public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData = null)
+		public static void CustomEvent(string customEventName, IDictionary<string, object> eventData = null)
 		{
 			string data = eventData == null ? "" : " " + string.Join(", ", eventData.Select(p => p.Key + "=" + p.Value));
 			Engine.Write("Analytics.CustomEvent: " + customEventName + data);
-			return AnalyticsResult.Ok;
 		}
 	}
 }

@@ -133,8 +133,7 @@ namespace UnityEngine
 				if (started.Contains(mb) && !mb.destroyed && mb.isActiveAndEnabled) Call(mb, "Update");
 			foreach (var inv in invokes.Where(i => i.at <= Time.time).ToList())
 			{
-				invokes.Remove(inv);
-				if (inv.owner.destroyed) continue;
+				if (!invokes.Remove(inv) || inv.owner.destroyed) continue;
 				if (inv.repeat > 0f) invokes.Add((inv.owner, inv.method, inv.at + inv.repeat, inv.repeat));
 				Call(inv.owner, inv.method);
 			}
@@ -336,6 +335,7 @@ namespace UnityEngine
 		internal static bool Send(GameObject go, string method, object value)
 		{
 			bool received = false;
+			if (!go.activeInHierarchy) return false;
 			foreach (var mb in go.components.OfType<MonoBehaviour>().ToList())
 				if (!mb.destroyed) received |= Call(mb, method, value);
 			return received;
@@ -347,7 +347,7 @@ namespace UnityEngine
 
 		internal static void CancelInvoke(MonoBehaviour owner, string method)
 		{
-			invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
+			invokes.RemoveAll(i => i.owner == owner && i.method == method);
 		}
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)

@@ -133,8 +133,6 @@ namespace UnityEngine
 
 		public T[] GetComponents<T>() { return Live.OfType<T>().ToArray(); }
 
-		public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>().FirstOrDefault(); }
-
 		public Component GetComponentInChildren(Type type)
 		{
 			return Descendants(false).SelectMany(g => g.Live).FirstOrDefault(type.IsInstanceOfType);
@@ -152,7 +150,7 @@ namespace UnityEngine
 
 		internal IEnumerable<GameObject> Descendants(bool includeInactive)
 		{
-			if (!includeInactive && !active) yield break;
+			if (!includeInactive && !activeInHierarchy) yield break;
 			yield return this;
 			foreach (Transform child in transform.children.ToArray())
 				foreach (var g in child.gameObject.Descendants(includeInactive)) yield return g;
@@ -163,8 +161,6 @@ namespace UnityEngine
 			if (!Engine.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
 		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
@@ -200,15 +196,11 @@ namespace UnityEngine
 
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 
-		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
-
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 
 		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
-
-		public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
 
 		public Component GetComponentInChildren(Type type) { return gameObject.GetComponentInChildren(type); }
 
@@ -219,11 +211,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			gameObject.SendMessage(methodName, value, options);
-		}
-
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			gameObject.BroadcastMessage(methodName, value, options);
 		}
 	}
 
@@ -271,8 +258,6 @@ namespace UnityEngine
 		public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
 
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.Invoke(this, methodName, time, repeatRate); }
-
-		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
 
 		public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
 

@@ -54,7 +54,7 @@ namespace UnityEngine
 		public static void LogException(Exception exception) { Engine.Write("Exception: " + exception); }
 	}
 
-	public enum RuntimePlatform { WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, WebGLPlayer = 17 }
+	public enum RuntimePlatform { IPhonePlayer = 8, LinuxPlayer = 13, WebGLPlayer = 17 }
 
 	public static class Application
 	{
@@ -111,7 +111,6 @@ namespace UnityEngine
 
 	public class TextAsset : Object
 	{
-		public TextAsset(string text) { this.text = text; }
 		public string text { get; }
 	}
 
@@ -132,8 +131,6 @@ namespace UnityEngine
 		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
 		public void SetPixels(Color[] colors) { pixels = (Color[])colors.Clone(); }
 	}
-
-	public class Sprite : Object { }
 
 	public class GUITexture : Behaviour { }
 }

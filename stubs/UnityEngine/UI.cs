@@ -19,7 +19,6 @@ namespace UnityEngine.Events
 	{
 		readonly List<UnityAction> calls = new List<UnityAction>();
 		public void AddListener(UnityAction call) { calls.Add(call); }
-		public void RemoveListener(UnityAction call) { calls.Remove(call); }
 		public void Invoke() { foreach (var c in calls.ToArray()) c(); }
 	}
 
@@ -97,10 +96,7 @@ namespace UnityEngine.UI
 		public virtual Color color { get; set; } = Color.white;
 	}
 
-	public class Image : Graphic
-	{
-		public Sprite sprite { get; set; }
-	}
+	public class Image : Graphic { }
 
 	public class Text : Graphic
 	{
@@ -182,8 +178,8 @@ namespace UnityEngine.AI
 	{
 		Vector3? target;
 
-		public float speed { get; set; } = 3.5f;
-		public float stoppingDistance { get; set; }
+		public float speed { get; } = 3.5f;
+		public float stoppingDistance { get; }
 		public Vector3 velocity { get; private set; }
 		public bool pathPending { get { return false; } }
 		public float remainingDistance { get { return target.HasValue ? Vector3.Distance(transform.position, target.Value) : 0f; } }
