@@ -101,7 +101,9 @@ public class ATalk : GameAction
 	public override void Abort(GameplayManager manager)
 	{
 		character.voiceAudioSource.Stop();
-		if (showSubtitle && menu != null) menu.SetSubtitle(string.Empty);
+		// Only while its own line is shown: the next speaker's may already stand there.
+		if (showSubtitle && menu != null && phraseId < character.Subtitles.Length
+			&& menu.subtitleProperty.Value == character.Subtitles[phraseId]) menu.SetSubtitle(string.Empty);
 		SetTalkAnim(false);
 	}
 
@@ -125,9 +127,11 @@ public class AInvokeFunc : GameAction
 		target = in_target;
 	}
 
+	// With no delay the call runs at once, before the actions queued behind it (a save, say).
 	public override void Start(GameplayManager manager)
 	{
-		target.Invoke(functionName, time);
+		if (time > 0f) target.Invoke(functionName, time);
+		else target.GetType().GetMethod(functionName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, null);
 	}
 }
 

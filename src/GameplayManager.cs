@@ -50,7 +50,8 @@ public class GameplayManager : MonoBehaviour
 
 	void Update()
 	{
-		if (Input.GetMouseButtonDown(0))
+		// The pause and inventory panels cover the level: a tap there reaches no zone.
+		if (Input.GetMouseButtonDown(0) && currentControl != ControlTypes.Pause && currentControl != ControlTypes.Inventory)
 		{
 			Vector2 point = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 			Collider2D hit = Physics2D.OverlapPoint(point);

@@ -66,6 +66,28 @@ public class GameCoreTests
 	}
 
 	[Fact]
+	public void TapsBehindThePausePanelAndTheInventoryReachNoZone()
+	{
+		Player.Start();
+		Player.AfterIntro();
+		var subtitles = Player.RecordSubtitles();
+
+		Player.Click("pauseButton");
+		Player.Tap("shkaf_az");
+		Player.Click("resumeButton");
+		Engine.Run(2f);
+		Assert.Empty(subtitles);
+		Assert.Equal(ControlTypes.Full, Player.Manager.currentControl);
+
+		Player.Click("InventoryBttn_GO");
+		Player.Tap("triapka_az");
+		Engine.Run(2f);
+		Assert.Empty(subtitles);
+		Assert.True(Player.Get<ActiveZone>("triapka_az").IsEnabled);
+		Assert.Equal(ControlTypes.Inventory, Player.Manager.currentControl);
+	}
+
+	[Fact]
 	public void ItemSelectedInTheInventoryServesTheNextTap()
 	{
 		Player.Start();
@@ -113,6 +135,24 @@ public class GameCoreTests
 		Assert.Equal("Borodach 7", Player.Menu.subtitleProperty.Value);
 		// Without the flag the next action waits for the one before it.
 		Assert.False(handlers.Vaxitov.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("damage"));
+	}
+
+	[Fact]
+	public void ATalkBesideTheNextLeavesTheNextSpeakersSubtitle()
+	{
+		Player.Start();
+		Player.AfterIntro();
+		var handlers = Player.Handlers;
+		handlers.Say(handlers.Vaxitov, 2, true, false, false);
+		handlers.Wait(0.3f);
+		handlers.Say(handlers.Borodach, 61);
+		handlers.Exec();
+
+		Engine.Run(Scenes.VoiceLength + 0.1f);
+		Assert.False(handlers.Vaxitov.voiceAudioSource.isPlaying);
+		Assert.Equal("Borodach 61", Player.Menu.subtitleProperty.Value);
+		Engine.Run(0.5f);
+		Assert.Equal("", Player.Menu.subtitleProperty.Value);
 	}
 
 	[Fact]

@@ -123,6 +123,13 @@ public class PartsTests
 		scenes.UnloadScene();
 		Assert.False(SceneManager.GetSceneByName(Scenes.Comics).isLoaded);
 		Assert.True(SceneManager.GetSceneByName(Scenes.Menu).isLoaded);
+
+		// The sync path too makes the scene active once it is loaded, on the next frame.
+		flags.Clear();
+		scenes.LoadScene(Scenes.Comics, false, false);
+		Engine.Frame();
+		Assert.Equal(new[] { true, false }, flags);
+		Assert.Equal(Scenes.Comics, SceneManager.GetActiveScene().name);
 	}
 
 	[Fact]

@@ -55,6 +55,26 @@ public class SaveTests
 	}
 
 	[Fact]
+	public void AGameLeftAfterTheIntroContinuesWithTheCameraOnTheHero()
+	{
+		Player.Start();
+		Player.AfterIntro();
+		Engine.Reset();
+		Engine.LoadFirstScene(Scenes.Menu);
+		Player.Click("gamePlayButton");
+		Player.Click("continueButton");
+		Engine.Run(0.1f);
+		var hero = Player.Manager.Borodach.transform;
+		Vector3 start = hero.position;
+
+		Player.Tap("triapka_az");
+		Engine.Run(1f);
+
+		Assert.NotEqual(start.x, hero.position.x);
+		Assert.Equal(hero.position.x, Player.Manager.Cameras.transform.position.x);
+	}
+
+	[Fact]
 	public void SettingsAreWrittenAndReadBack()
 	{
 		Player.Start();

@@ -73,8 +73,18 @@ namespace SylaVio
             loadingProperty.Value = true;
 
             SceneManager.LoadScene(loadSceneName, LoadSceneMode.Additive);
-            SceneManager.SetActiveScene (SceneManager.GetSceneByName (loadSceneName));
+            // LoadScene loads the scene on the next frame; it can be made active only then.
+            MainThreadDispatcher.StartCoroutine(ActivateWhenLoaded(loadSceneName));
+        }
 
+        IEnumerator ActivateWhenLoaded(string loadSceneName)
+        {
+            while(!SceneManager.GetSceneByName(loadSceneName).isLoaded)
+            {
+                yield return null;
+            }
+
+            SceneManager.SetActiveScene (SceneManager.GetSceneByName (loadSceneName));
             loadingProperty.Value = false;
         }
 
