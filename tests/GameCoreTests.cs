@@ -33,7 +33,12 @@ public class GameCoreTests
 		Player.AfterIntro();
 		var subtitles = Player.RecordSubtitles();
 
-		// The cupboard is refused while the intro state holds: Vaxitov tells him off.
+		// The cupboard is refused while the intro state holds: Vaxitov tells him off. A zone that
+		// is off after its first tap takes no second.
+		Player.Get<ActiveZone>("shkaf_az").DisableAfterClick = true;
+		Player.Tap("shkaf_az");
+		Engine.Run(6f);
+		Assert.False(Player.Get<PolygonCollider2D>("shkaf_az").enabled);
 		Player.Tap("shkaf_az");
 		Engine.Run(6f);
 		Assert.Equal(new[] { "Vaxitov 5" }, subtitles);
@@ -63,6 +68,9 @@ public class GameCoreTests
 
 		Assert.Equal(queued, Player.Manager.actionsList.Count);
 		Assert.True(Player.Get<ActiveZone>("triapka_az").IsEnabled);
+		// The HUD's buttons show but cannot be pressed.
+		Assert.True(GameObject.Find("pauseButton") != null && GameObject.Find("InventoryBttn_GO") != null);
+		Assert.False(Program.Click("pauseButton") || Program.Click("InventoryBttn_GO"));
 	}
 
 	[Fact]
@@ -156,24 +164,38 @@ public class GameCoreTests
 	}
 
 	[Fact]
+	public void WithSubtitlesOffALineShowsOnlyTheSkipButton()
+	{
+		Player.Start();
+		GameObject.Find("config").GetComponent<Config>().GetGameSettings().SubtitleEnable = false;
+		Player.NewGame();
+
+		Assert.Equal("Borodach 0", Player.Menu.subtitleProperty.Value);
+		Assert.False(Player.Get<GameCanvas>("HUD").subtitleGO.activeSelf);
+		Assert.True(Program.Click("skipButton"));
+	}
+
+	[Fact]
 	public void ResetVMStopsARunningScript()
 	{
 		Player.Start();
 		Player.AfterIntro();
 		var handlers = Player.Handlers;
 		handlers.TakeControl();
+		handlers.Say(handlers.Vaxitov, 9, true);
 		handlers.Say(handlers.Borodach, 10);
 		handlers.Say(handlers.Vaxitov, 11);
 		handlers.Exec();
 		Engine.Run(0.3f);
 		Assert.Equal("Borodach 10", Player.Menu.subtitleProperty.Value);
 
+		// The talk beside the next one stops too.
 		handlers.ResetVM(true);
+		Assert.False(handlers.Borodach.voiceAudioSource.isPlaying || handlers.Vaxitov.voiceAudioSource.isPlaying);
 		Engine.Run(3f);
 
 		Assert.Empty(Player.Manager.actionsList);
 		Assert.Equal("", Player.Menu.subtitleProperty.Value);
-		Assert.False(handlers.Borodach.voiceAudioSource.isPlaying);
 		Assert.DoesNotContain(11, handlers.Vaxitov.saidPhrases);
 	}
 

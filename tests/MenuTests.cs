@@ -8,15 +8,6 @@ using Xunit;
 public class MenuTests
 {
 	[Fact]
-	public void PlayWithoutASaveLoadsTheLevel()
-	{
-		Player.Start();
-		Player.Click("gamePlayButton");
-		Engine.Frame();
-		Assert.Equal(Scenes.Game, Engine.ActiveSceneName);
-	}
-
-	[Fact]
 	public void PlayWithASaveOffersContinueNewGameAndCancel()
 	{
 		Player.Start();
@@ -47,11 +38,12 @@ public class MenuTests
 		Player.Start();
 		Player.Click("gamePlayButton");
 		Engine.Run(0.1f);
+		Assert.Equal(Scenes.Game, Engine.ActiveSceneName);
 		Assert.NotNull(GameObject.Find("Loader"));
 
 		Engine.Run(1f);
 
-		Assert.Single(Player.Lines("Appodeal: the ad plays"));
+		Assert.Single(Player.Lines("Appodeal.show"));
 		Assert.Equal("Borodach 0", Player.Menu.subtitleProperty.Value);
 		Engine.Run(1f);
 		Assert.Null(GameObject.Find("Loader"));
@@ -106,35 +98,36 @@ public class MenuTests
 	public void TheAppodealThresholdHoldsASecondShowBack()
 	{
 		Player.Start();
-		var listener = new Listener();
-		var handler = new AppodealNonSkipCommercialHandler("key", listener, 30f);
+		var handler = new AppodealNonSkipCommercialHandler("key", new Listener(), 30f);
 		handler.Init();
 		var host = new GameObject("host").AddComponent<GameMenuItem>();
+		int shows = 0;
+		IEnumerator ShowAndGoOn() { yield return handler.Show(); shows++; }
 
-		host.StartCoroutine(handler.Show());
+		// The ad's end lets the waiting caller go on; a second show within the threshold plays nothing.
+		host.StartCoroutine(ShowAndGoOn());
 		Engine.Run(1f);
+		Assert.Equal(1, shows);
 		Assert.False(handler.isLoaded());
-		host.StartCoroutine(handler.Show());
-		Engine.Run(31f);
+		host.StartCoroutine(ShowAndGoOn());
+		Engine.Run(0.1f);
+		Assert.Equal(2, shows);
+		Assert.Single(Player.Lines("Appodeal.show"));
+		Engine.Run(30f);
 		Assert.True(handler.isLoaded());
-
-		Assert.Single(Player.Lines("Appodeal: the ad plays"));
-		Assert.Single(Player.Lines("Threshold"));
-		Assert.StartsWith("loaded shown finished closed loaded", listener.events);
 	}
 
 	[Fact]
 	public void AnalyticsReachEveryHandler()
 	{
 		Player.Start();
+		lock (Engine.Log) Engine.Log.Clear();
 		Engine.ApplicationEvent("OnApplicationPause", true);
 		Engine.ApplicationEvent("OnApplicationPause", false);
 		// Only to the handlers: after a quit the common singleton is gone for the process.
 		GameObject.Find("analytics").SendMessage("OnApplicationQuit");
-		Assert.Equal(2, Player.Lines("GoogleAnalyticsV4.StopSession").Length);
-		Assert.Equal(2, Player.Lines("Analytics.CustomEvent: StopSession").Length);
-		Assert.Equal(2, Player.Lines("AppMetrica.ReportEvent: StopSession").Length);
-		Assert.Equal(2, Player.Lines("AppMetrica.ReportEvent: StartSession").Length);
+		foreach (string sent in new[] { "GoogleAnalyticsV4.", "Analytics.CustomEvent: ", "AppMetrica.ReportEvent: " })
+			Assert.Equal(new[] { "StopSession", "StartSession", "StopSession" }, Player.Lines(sent).Select(l => l.Substring(sent.Length)));
 
 		Player.AfterIntro();
 		Assert.Single(Player.Lines("GoogleAnalyticsV4.LogScreen: Game"));

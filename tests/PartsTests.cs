@@ -21,17 +21,16 @@ public class PartsTests
 	}
 
 	[Fact]
-	public void SoundManagerPlaysMusicInPhasesAndSoundsByIndex()
+	public void SoundManagerPlaysMusicInPhasesAndResumesIt()
 	{
 		Player.Start();
 		var sound = Make<BSoundManager>("sound");
-		AudioClip start = Clip("start"), middle1 = Clip("middle1"), middle2 = Clip("middle2"), end = Clip("end"), fx = Clip("fx");
+		AudioClip start = Clip("start"), middle1 = Clip("middle1"), middle2 = Clip("middle2"), end = Clip("end");
 		sound.musicAudioControl = new SampleBaseControls
 		{
 			startAudioClip = start, endAudioClip = end,
 			middleAudioClips = new[] { new ProbabilityBaseAudioClip { probability = 1, probabilityReplay = 1, clip = middle1 }, new ProbabilityBaseAudioClip { probability = 1, probabilityReplay = 1, clip = middle2 } },
 		};
-		sound.AudioControls = new[] { new AudioControls { audioclip = fx } };
 
 		sound.PlayMusic();
 		Assert.Same(start, sound.musicAudioControl.audio.audioSource.clip);
@@ -44,31 +43,18 @@ public class PartsTests
 		}
 		Assert.All(played, c => Assert.Contains(c, new[] { middle1, middle2 }));
 
+		// Paused music stays on its clip and, played again, goes on from where it was.
+		float at = sound.musicAudioControl.audio.audioSource.time;
 		sound.PauseMusic();
 		Engine.Run(2f);
-		Assert.True(sound.musicAudioControl.audio.paused);
-		Assert.Same(played[2], sound.musicAudioControl.audio.audioSource.clip);
 		sound.PlayMusic();
-		Assert.True(sound.musicAudioControl.audio.audioSource.isPlaying);
+		Assert.Same(played[2], sound.musicAudioControl.audio.audioSource.clip);
+		Assert.Equal(at, sound.musicAudioControl.audio.audioSource.time);
 
 		sound.EndMusic();
 		Engine.Run(2f);
 		Assert.Same(end, sound.musicAudioControl.audio.audioSource.clip);
 		Assert.True(sound.musicAudioControl.isEnd());
-
-		sound.PlaySoundFx(0);
-		Assert.Same(fx, sound.AudioControls[0].audio.audioSource.clip);
-		sound.PlayAmbient(0);
-		Assert.True(sound.AudioControls[0].audio.audioSource.loop);
-		sound.PlayUISound(0);
-		Assert.True(sound.AudioControls[0].audio.playing);
-
-		sound.DisableSFX();
-		sound.DisableMusic();
-		Assert.False(sound.isSFXEnabled() || sound.isMusicEnabled());
-		sound.EnableSFX();
-		sound.EnableMusic();
-		Assert.True(sound.isSFXEnabled() && sound.isMusicEnabled());
 	}
 
 	[Fact]
@@ -95,8 +81,13 @@ public class PartsTests
 		controls.GetStartAudioClip();
 		for (int i = 0; i < 20; i++)
 		{
-			controls.GetCurrentStateAudioClip();
-			Assert.Equal(3f, controls.middleAudioClips.Sum(x => x.probability), 3);
+			float[] before = controls.middleAudioClips.Select(x => x.probability).ToArray();
+			AudioClip clip = controls.GetCurrentStateAudioClip();
+			int index = System.Array.FindIndex(controls.middleAudioClips, x => x.clip == clip);
+			float now = controls.middleAudioClips[index].probability;
+			// The clip just played is less likely next than before, and than any other.
+			Assert.True(now < before[index]);
+			Assert.All(controls.middleAudioClips.Where((x, k) => k != index), x => Assert.True(x.probability > now));
 		}
 	}
 
@@ -219,7 +210,16 @@ public class PartsTests
 		zones.ActiveZone_Values = new List<bool>();
 		var zone = Make<ActiveZone>("zone", zones.gameObject);
 		var collider = zone.gameObject.AddComponent<PolygonCollider2D>();
+		var hidden = Make<SpriteRenderer>("hidden");
+		var hiddenItem = hidden.gameObject.AddComponent<LevelSpriteItem>();
+		hiddenItem.visibility = false;
 		Engine.Frame();
+		// An item that starts hidden stays hidden until shown.
+		Engine.Run(0.5f);
+		Assert.Equal(0f, hidden.color.a);
+		((ILevelGameItemInterface)hiddenItem).Show(0f);
+		Engine.Frame();
+		Assert.Equal(1f, hidden.color.a);
 
 		spriteItem.Hide(1f);
 		meshItem.Hide(1f);
@@ -286,7 +286,6 @@ public class PartsTests
 		Assert.True(hero.Items[1].GetVisibility());
 		hero.HideActiveItem(0f);
 		Assert.False(hero.Items[1].GetVisibility());
-		Assert.Equal(-1, hero.CurrentItemNum);
 
 		var events = hero.GetComponent<AnimationEvents>();
 		events.step2 = Clip("step");

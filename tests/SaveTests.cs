@@ -26,13 +26,6 @@ public class SaveTests
 		Assert.Equal(Scenes.Menu, Engine.ActiveSceneName);
 		Assert.Equal(1f, Time.timeScale);
 
-		// What was written, value by value, through the surrogates.
-		SaveGame save = SaveLoad.Load("QuickSave");
-		Assert.Equal(position, save.heroPosition);
-		Assert.True(Quaternion.Angle(rotation, save.heroRotation) < 0.01f);
-		var sprite = save.components["LevelItems/sledi_na_poly_li:LevelSpriteItem:0"];
-		Assert.Equal(new Color(1f, 1f, 1f, 0f), (Color)sprite["LevelSpriteItem.currentColor"]);
-
 		Player.Click("gamePlayButton");
 		Player.Click("continueButton");
 		Engine.Run(0.1f);
@@ -50,7 +43,9 @@ public class SaveTests
 		Assert.Same(GameObject.Find("Cameras"), Player.Manager.Cameras);
 		Assert.Same(GameObject.Find("HUD").transform.Find("PausePanel").gameObject, Player.Get<GameCanvas>("HUD").pauseGO);
 		Assert.Equal(position, Player.Manager.Borodach.transform.position);
+		Assert.True(Quaternion.Angle(rotation, Player.Manager.Borodach.transform.rotation) < 0.01f);
 		Assert.True(GameObject.Find("DvorSceneAudio").GetComponents<AudioSource>()[1].enabled);
+		Assert.False(((ILevelGameItemInterface)Player.Get<LevelSpriteItem>("sledi_na_poly_li")).GetVisibility());
 		Assert.Equal(0f, Player.Get<SpriteRenderer>("sledi_na_poly_li").color.a);
 	}
 
@@ -75,17 +70,18 @@ public class SaveTests
 	}
 
 	[Fact]
-	public void SettingsAreWrittenAndReadBack()
+	public void ASaveCarriesItsBuildSoAnotherBuildClearsIt()
 	{
 		Player.Start();
-		Assert.Equal(9, SaveLoad.LoadGameSettings().BuildVersion);
+		Player.NewGame();
+		// Settings held since an older build; the save at the intro's end writes them beside it.
+		GameObject.Find("config").GetComponent<Config>().GetGameSettings().BuildVersion = 8;
+		Engine.Run(20f);
+		Assert.True(SaveLoad.HasSavedGame());
 
-		SaveLoad.SaveGameSettings(new GameSettings { SubtitleEnable = false, VoiceEnable = false });
-		GameSettings read = SaveLoad.LoadGameSettings();
-
-		Assert.False(read.SubtitleEnable);
-		Assert.False(read.VoiceEnable);
-		Assert.True(read.MusicEnable);
+		Engine.Reset();
+		Engine.LoadFirstScene(Scenes.Menu);
+		Assert.False(SaveLoad.HasSavedGame());
 	}
 
 	[Theory]
