@@ -25,15 +25,18 @@ internal class AndroidAppLauncherHandler : AppLauncherHandler
 
 			obj_Activity.Call("startActivity", launchIntent);
 
-			cls_UnityPlayer.Dispose();
-			obj_Activity.Dispose();
-			PackageManager.Dispose();
 			launchIntent.Dispose();
 		}
 		catch (System.Exception e)
 		{
 			Debug.Log(e.Message);
 			OpenStore(item);
+		}
+		finally
+		{
+			cls_UnityPlayer.Dispose();
+			obj_Activity.Dispose();
+			PackageManager.Dispose();
 		}
 	}
 

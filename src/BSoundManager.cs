@@ -119,7 +119,7 @@ public class BSoundManager : MonoBehaviour
 	public void Stop(int index)
 	{
 		var ctrl = this.AudioControls[index];
-		if (ctrl.audio != null && ctrl.audio.paused)
+		if (ctrl.audio != null && ctrl.audio.playing)
 		{
 			ctrl.audio.Stop();
 		}

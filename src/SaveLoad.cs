@@ -35,7 +35,7 @@ public static class SaveLoad
 		{
 			CheckPath(saveGamePath);
 			// Save saveGame
-			FileStream file = File.Create(saveGamePath + saveGame.savegameName + ".sav");
+			using FileStream file = File.Create(saveGamePath + saveGame.savegameName + ".sav");
 			bf.Serialize(file, saveGame);
 			file.Close();
 
@@ -69,7 +69,7 @@ public static class SaveLoad
 			try
 			{
 				// Load saveGame
-				FileStream file = File.Open(saveGamePath + "/" + gameToLoad + ".sav", FileMode.Open);
+				using FileStream file = File.Open(saveGamePath + "/" + gameToLoad + ".sav", FileMode.Open);
 				SaveGame saveGame = (SaveGame)bf.Deserialize(file);
 				file.Close();
 
@@ -133,8 +133,11 @@ public static class SaveLoad
 				file = File.Create(dataPath);
 			}
 
-			bf.Serialize(file, gameDetails);
-			file.Close();
+			using (file)
+			{
+				bf.Serialize(file, gameDetails);
+				file.Close();
+			}
         }
 		catch (Exception e)
 		{
@@ -161,7 +164,7 @@ public static class SaveLoad
 			if (File.Exists(dataPath))
 			{
 				var bf = new BinaryFormatter();
-				FileStream file = File.Open(dataPath, FileMode.Open);
+				using FileStream file = File.Open(dataPath, FileMode.Open);
 				gameSettings = (GameSettings)bf.Deserialize(file);
 				file.Close();
 			}

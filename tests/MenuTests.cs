@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
 using System.Linq;
+using AppodealAds.Unity.Api;
+using AppodealAds.Unity.Common;
 using SylaVio;
 using UnityEngine;
 using Xunit;
@@ -115,6 +117,22 @@ public class MenuTests
 		Assert.Single(Player.Lines("Appodeal.show"));
 		Engine.Run(30f);
 		Assert.True(handler.isLoaded());
+
+		// An ad closed with no finished callback ends the show all the same.
+		Appodeal.setNonSkippableVideoCallbacks(new ClosedWithoutFinish { handler = handler });
+		host.StartCoroutine(ShowAndGoOn());
+		Engine.Run(1f);
+		Assert.Equal(3, shows);
+	}
+
+	class ClosedWithoutFinish : INonSkippableVideoAdListener
+	{
+		public AppodealNonSkipCommercialHandler handler;
+		public void onNonSkippableVideoLoaded() { handler.onNonSkippableVideoLoaded(); }
+		public void onNonSkippableVideoFailedToLoad() { handler.onNonSkippableVideoFailedToLoad(); }
+		public void onNonSkippableVideoShown() { handler.onNonSkippableVideoShown(); }
+		public void onNonSkippableVideoFinished() { }
+		public void onNonSkippableVideoClosed() { handler.onNonSkippableVideoClosed(); }
 	}
 
 	[Fact]

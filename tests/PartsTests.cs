@@ -55,6 +55,12 @@ public class PartsTests
 		Engine.Run(2f);
 		Assert.Same(end, sound.musicAudioControl.audio.audioSource.clip);
 		Assert.True(sound.musicAudioControl.isEnd());
+
+		// A sound effect stops while it plays.
+		sound.AudioControls = new[] { new AudioControls { audioclip = Clip("door") } };
+		sound.PlaySoundFx(0);
+		sound.Stop(0);
+		Assert.False(sound.AudioControls[0].audio.playing);
 	}
 
 	[Fact]
@@ -123,6 +129,19 @@ public class PartsTests
 		Assert.Equal(Scenes.Comics, SceneManager.GetActiveScene().name);
 	}
 
+	class Solo : FRSingleton<Solo> { }
+
+	[Fact]
+	public void ASingletonLostWithItsSceneIsMadeAnew()
+	{
+		Player.Start();
+		var first = Solo.Instance;
+		SceneManager.LoadScene(Scenes.Comics);
+		Engine.Frame();
+		Assert.NotNull(Solo.Instance);
+		Assert.NotSame(first, Solo.Instance);
+	}
+
 	[Fact]
 	public void SwipeSendsTheDirectionOfALongDrag()
 	{
@@ -157,6 +176,12 @@ public class PartsTests
 		Engine.Run(0.2f);
 		button.OnPointerUp(new PointerEventData(null) { dragging = true });
 		Assert.Equal((1, 1), (down, up));
+
+		// A tap shorter than the wait is a release alone: no press comes after it.
+		button.OnPointerDown(new PointerEventData(null));
+		button.OnPointerUp(new PointerEventData(null));
+		Engine.Run(0.2f);
+		Assert.Equal((1, 2), (down, up));
 	}
 
 	class MenuListener : MenuClickListener

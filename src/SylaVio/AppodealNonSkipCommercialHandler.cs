@@ -28,7 +28,7 @@ namespace SylaVio
 		private float lastStart;
 		private const int videoType = 128;
 		/// <summary>
-		/// Set by the finished and failed-to-load callbacks, polled by Show.
+		/// Set by the finished, closed and failed-to-load callbacks, polled by Show.
 		/// </summary>
 		private bool finished;
 		private bool loaded;
@@ -127,7 +127,7 @@ namespace SylaVio
 				lastStart = Time.realtimeSinceStartup;
 				Appodeal.show(videoType);
 				Debug.Log("Appodeal.show");
-				// Ends once a finished or failed-to-load callback sets finished.
+				// Ends once a finished, closed or failed-to-load callback sets finished.
 				while (!finished)
 				{
 					yield return new WaitForSeconds(0.5f);
@@ -180,7 +180,7 @@ namespace SylaVio
 		}
 
 		/// <summary>
-		/// Closing does not set finished; only the finished and failed-to-load callbacks end Show's
+		/// Closing sets finished too, so an ad closed before its finished callback still ends Show's
 		/// last loop.
 		/// </summary>
 		public void onNonSkippableVideoClosed()
@@ -189,7 +189,7 @@ namespace SylaVio
 			{
 				listener.OnAdCommercialClosed();
 			}
-			
+			finished = true;
 			Debug.Log("onNonSkippableVideoClosed");
 		}
 	}

@@ -74,14 +74,18 @@ namespace SylaVio
 
 		public void OnAdCommercialLoaded()
 		{
-			// Checked when the event arrives; with no listener set, the event is dropped.
+			// Checked when the event arrives and again when it is delivered; with no listener set
+			// then, the event is dropped.
 			if (proxyCommercialListener == null)
 			{
 				return;
 			}
 			UniRx.MainThreadDispatcher.Post(delegate (object _)
 			{
-				proxyCommercialListener.OnAdCommercialLoaded();
+				if (proxyCommercialListener != null)
+				{
+					proxyCommercialListener.OnAdCommercialLoaded();
+				}
 			}, null);
 		}
 
@@ -93,7 +97,10 @@ namespace SylaVio
 			}
 			UniRx.MainThreadDispatcher.Post(delegate (object _)
 			{
-				proxyCommercialListener.OnAdCommercialFailedToLoad();
+				if (proxyCommercialListener != null)
+				{
+					proxyCommercialListener.OnAdCommercialFailedToLoad();
+				}
 			}, null);
 		}
 
@@ -105,7 +112,10 @@ namespace SylaVio
 			}
 			UniRx.MainThreadDispatcher.Post(delegate (object _)
 			{
-				proxyCommercialListener.OnAdCommercialShown();
+				if (proxyCommercialListener != null)
+				{
+					proxyCommercialListener.OnAdCommercialShown();
+				}
 			}, null);
 		}
 
@@ -117,7 +127,10 @@ namespace SylaVio
 			}
 			UniRx.MainThreadDispatcher.Post(delegate (object _)
 			{
-				proxyCommercialListener.OnAdCommercialClosed();
+				if (proxyCommercialListener != null)
+				{
+					proxyCommercialListener.OnAdCommercialClosed();
+				}
 			}, null);
 		}
 
@@ -129,7 +142,10 @@ namespace SylaVio
 			}
 			UniRx.MainThreadDispatcher.Post(delegate (object _)
 			{
-				proxyCommercialListener.OnAdCommercialFinished();
+				if (proxyCommercialListener != null)
+				{
+					proxyCommercialListener.OnAdCommercialFinished();
+				}
 			}, null);
 		}
 

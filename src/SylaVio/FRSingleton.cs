@@ -1,8 +1,8 @@
 /*
  * Lazy per-type singleton for components. Instance returns the cached object, otherwise the first
- * active T found in the scene, otherwise a new GameObject named after the type with T added. Once
- * any instance of the type is destroyed or the application quits, a static flag makes Instance
- * return null for the rest of the run, including after a scene change destroys it.
+ * active T found in the scene, otherwise a new GameObject named after the type with T added. An
+ * instance destroyed, by a scene change say, is found or made anew; once the application quits, a
+ * static flag makes Instance return null for the rest of the run.
  */
 using UnityEngine;
 
@@ -70,7 +70,6 @@ namespace SylaVio
         protected virtual void OnDestroy()
         {
             _instance = null;
-            applicationIsQuitting = true;
         }
 
         protected virtual void OnApplicationQuit()

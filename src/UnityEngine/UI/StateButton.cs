@@ -1,8 +1,8 @@
 /*
  * Raises touch-down only after the pointer has been held for dragWaitDuration without a drag
  * starting, and raises touch-up on release unless the release ends a drag. OnPointerDown arms the
- * timer, Update advances it and fires, and OnBeginDrag disarms it. Release does not disarm it, so
- * a tap shorter than the wait fires touch-up first and touch-down once the timer elapses.
+ * timer, Update advances it and fires, and OnBeginDrag and release disarm it, so a tap shorter
+ * than the wait fires touch-up alone.
  */
 using System;
 using UnityEngine.Events;
@@ -74,6 +74,7 @@ namespace UnityEngine.UI
 
         public void OnPointerUp(PointerEventData eventData)
         {
+            clearDragTimer();
             if (!eventData.dragging)
             {
                 m_OnTouchUp.Invoke();
