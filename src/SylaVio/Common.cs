@@ -42,8 +42,7 @@ namespace SylaVio
 
 		private void Start()
 		{
-			// -1 is Unity's SleepTimeout.NeverSleep, which keeps the screen on during play.
-			Screen.sleepTimeout = -1;
+			Screen.sleepTimeout = SleepTimeout.NeverSleep;
 			if (configGO != null)
 			{
 				config = configGO.GetComponent<Config>();
