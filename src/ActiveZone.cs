@@ -24,7 +24,7 @@ public class ActiveZone : MonoBehaviour
 
 		if (IsEnabled && HandlerName.Length > 0)
 		{
-			if (gameplayManager.currentControl != ControlTypes.Mute || 0 == gameplayManager.currentControl)
+			if (gameplayManager.currentControl != ControlTypes.Mute)
 			{
 				ActiveZoneTriggered = true;
 				gameplayHandlers.SendMessage(HandlerName);
