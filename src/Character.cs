@@ -34,7 +34,7 @@ public class Character : MonoBehaviour {
 	void Start () {
 		animator = GetComponent<Animator>();
 		navAgent = GetComponent<NavMeshAgent> ();
-		voiceAudioSource = GetComponent<AudioSource> () as AudioSource;
+		voiceAudioSource = GetComponent<AudioSource> ();
 		voiceAudioSource.volume = VoiceVolume;
 		if (csv != null) {
 			Subtitles = csv.text.Split (new char[] { '\n' });

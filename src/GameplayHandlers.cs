@@ -1020,7 +1020,7 @@ public class GameplayHandlers : MonoBehaviour {
 		GameObject palych_birds = GameObject.Find("birds_palych_flock");
 		palych_birds.SetActive(false);
 
-		BorodachCollisionTriggers childBorod = (BorodachCollisionTriggers)Borodach.gameObject.GetComponent<BorodachCollisionTriggers>();
+		BorodachCollisionTriggers childBorod = Borodach.gameObject.GetComponent<BorodachCollisionTriggers>();
 		childBorod.birdsEnabled = false;
 
 		ILevelGameItemInterface lig = GameObject.Find("dead_birds_li").GetComponent<LevelMeshItem>();
@@ -1031,7 +1031,7 @@ public class GameplayHandlers : MonoBehaviour {
 	{
 		BirdsFlockPalych.SendMessage("ScareAll");
 
-		BorodachCollisionTriggers childBorod = (BorodachCollisionTriggers)Borodach.gameObject.GetComponent<BorodachCollisionTriggers>();
+		BorodachCollisionTriggers childBorod = Borodach.gameObject.GetComponent<BorodachCollisionTriggers>();
 		childBorod.ScareBirds();
 	}
 
@@ -1039,7 +1039,7 @@ public class GameplayHandlers : MonoBehaviour {
 	{
 		BirdsFlockPalych.SendMessage("LandAll");
 
-		BorodachCollisionTriggers childBorod = (BorodachCollisionTriggers)Borodach.gameObject.GetComponent<BorodachCollisionTriggers>();
+		BorodachCollisionTriggers childBorod = Borodach.gameObject.GetComponent<BorodachCollisionTriggers>();
 		childBorod.LandBirds();
 	}
 

@@ -25,7 +25,7 @@ class MenuItemsPresenter : MonoBehaviour
     void Awake()
     {
         sharing = GetComponent<GeneralSharing>();
-        AppLauncherHandler appLauncherHandler = Application.platform == RuntimePlatform.IPhonePlayer ? (AppLauncherHandler)new IosAppLauncherHandler() : new AndroidAppLauncherHandler();
+        AppLauncherHandler appLauncherHandler = Application.platform == RuntimePlatform.IPhonePlayer ? new IosAppLauncherHandler() : new AndroidAppLauncherHandler();
         appLauncher = new AppLauncher(appLauncherHandler);
     }
 

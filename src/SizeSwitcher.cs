@@ -20,7 +20,7 @@ public class SizeSwitcher : MonoBehaviour
 
         // Mathf.Approximately allows only a tiny tolerance, so 1024x768 (1.3333) matches while
         // 1366x1024 (1.334) counts as other.
-        float ratio = (float)mainGameView.width / (float)mainGameView.height;
+        float ratio = (float)mainGameView.width / mainGameView.height;
 
         if (Mathf.Approximately(ratio, 4.0f / 3.0f))
         {
