@@ -29,11 +29,11 @@ public class FilmScript : MonoBehaviour
 
 	private void ChangeColor()
 	{
-		Image component = GetComponent<Image>();
-		component.color -= new Color(0f, 0f, 0f, Time.deltaTime * 0.5f);
-		if (GetComponent<Image>().color.a <= 0f)
+		Image image = GetComponent<Image>();
+		image.color -= new Color(0f, 0f, 0f, Time.deltaTime * 0.5f);
+		if (image.color.a <= 0f)
 		{
-			base.gameObject.SetActive(value: false);
+			gameObject.SetActive(false);
 		}
 	}
 }

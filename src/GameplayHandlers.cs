@@ -1605,7 +1605,7 @@ public class GameplayHandlers : MonoBehaviour {
 		Walking vaxitov = Vaxitov.GetComponent<Walking>();
 		GameObject vaxitov_dopros_ph = GameObject.Find("PlaceHolders/vaxitov_dopros_ph");
 
-		vaxitov.gameObject.GetComponent<Walking>().MoveTo(vaxitov_dopros_ph.transform);
+		vaxitov.MoveTo(vaxitov_dopros_ph.transform);
 	}
 
 	void AZ_VaxitovZvonok()

@@ -107,7 +107,7 @@ class MenuItemsPresenter : MonoBehaviour
 
         ex =>
         {
-            var noInternetPanel = Instantiate(noInternetGO, iconsContainer);
+            Instantiate(noInternetGO, iconsContainer);
         }
         );
     }

@@ -237,15 +237,12 @@ public static class SaveLoad
 			}
 
 			// Try to create the directory.
-			DirectoryInfo di = Directory.CreateDirectory(path);
+			Directory.CreateDirectory(path);
 			Debug.Log("The directory was created successfully at " + path);
 		}
 		catch (Exception e)
 		{
 			Debug.Log("The process failed: " + e.ToString());
-		}
-		finally
-		{
 		}
 	}
 }

@@ -68,7 +68,7 @@ public class ShareMenuController : MonoBehaviour
 
     IEnumerator LoadingSceneCoroutine(string sceneName)
     {
-        var go = Instantiate(loadingGO, transform);
+        Instantiate(loadingGO, transform);
         yield return new WaitForEndOfFrame();
         SceneManager.LoadScene(sceneName);
     }

@@ -15,8 +15,7 @@ public class SizeSwitcher : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        Resolution mainGameView = new Resolution();
-        mainGameView = Screen.currentResolution;
+        Resolution mainGameView = Screen.currentResolution;
 
         // Mathf.Approximately allows only a tiny tolerance, so 1024x768 (1.3333) matches while
         // 1366x1024 (1.334) counts as other.

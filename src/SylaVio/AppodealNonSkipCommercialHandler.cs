@@ -67,8 +67,7 @@ namespace SylaVio
 			}
 			if (lastStart > 0f)
 			{
-				float realtimeSinceStartup = Time.realtimeSinceStartup;
-				if (realtimeSinceStartup < lastStart + thresholdSec)
+				if (Time.realtimeSinceStartup < lastStart + thresholdSec)
 				{
 					return false;
 				}
