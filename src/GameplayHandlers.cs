@@ -3873,8 +3873,8 @@ public class GameplayHandlers : MonoBehaviour {
 
 	void PlayTitlesRooll()
 	{
-		Animator ligSprite = GameObject.Find("Titles_go").GetComponent<Animator>();
-		ligSprite.SetBool("play_titles_roll", true);
+		Animator titlesAnimator = GameObject.Find("Titles_go").GetComponent<Animator>();
+		titlesAnimator.SetBool("play_titles_roll", true);
 	}
 
 	void ShowFinalComics()

@@ -41,15 +41,15 @@ public class LevelItemsParent : MonoBehaviour
         {
             // Find takes the stored name as a path relative to this transform, and a zero duration
             // makes the change take effect at once.
-            var b = (this.transform.Find(key).GetComponent(typeof(ILevelGameItemInterface))) as ILevelGameItemInterface;
+            var item = this.transform.Find(key).GetComponent(typeof(ILevelGameItemInterface)) as ILevelGameItemInterface;
 
             if(LevelItems_Values[count] == true)
             {
-                b.Show(0f);
+                item.Show(0f);
             }
             else
             {
-                b.Hide(0f);
+                item.Hide(0f);
             }
 
             count++;

@@ -23,26 +23,26 @@ public class SizeSwitcher : MonoBehaviour
 
         if (Mathf.Approximately(ratio, 4.0f / 3.0f))
         {
-            foreach (GameObject object1 in go3to2)
+            foreach (GameObject go in go3to2)
             {
-                object1.SetActive(true);
+                go.SetActive(true);
             }
 
-            foreach (GameObject object1 in go16to10)
+            foreach (GameObject go in go16to10)
             {
-                object1.SetActive(false);
+                go.SetActive(false);
             }
         }
         else
         {
-            foreach (GameObject object1 in go3to2)
+            foreach (GameObject go in go3to2)
             {
-                object1.SetActive(false);
+                go.SetActive(false);
             }
 
-            foreach (GameObject object1 in go16to10)
+            foreach (GameObject go in go16to10)
             {
-                object1.SetActive(true);
+                go.SetActive(true);
             }
         }
 
